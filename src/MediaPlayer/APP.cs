@@ -1,0 +1,33 @@
+using System;
+using System.Windows;
+using MPU = com.alvoto.MediaPlayer.Util;
+using CSS = System.Runtime;
+
+namespace com.alvoto.MediaPlayer
+{
+    public class App : Application
+    {
+        private static System.Windows.SplashScreen splashScreen;
+
+        [System.Diagnostics.DebuggerNonUserCode]
+        public void InitializeComponent()
+        {
+            this.StartupUri = new System.Uri("PlayerMainWindow.xaml", System.UriKind.Relative);
+        }
+
+        [System.STAThreadAttribute()]
+        [System.Diagnostics.DebuggerNonUserCode()]
+        public static void Main()
+        {
+            // The splash is shown before the App exists. Show(true) closes it automatically once
+            // the application has loaded.
+            splashScreen = new SplashScreen("splashscreen/splashimage/splashimage.png");
+            splashScreen.Show(true);
+
+            App app = new App();
+            app.InitializeComponent();
+
+            app.Run();
+        }
+    }
+}
