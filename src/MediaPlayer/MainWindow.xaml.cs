@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Input.StylusPlugIns;
 using com.alvoto.MediaPlayer.Player;
 using com.alvoto.MediaPlayer.UI;
-using com.alvoto.MediaPlayer.ClassBase;
 
 namespace com.alvoto.MediaPlayer
 {

@@ -9,7 +9,6 @@ namespace com.alvoto.MediaPlayer.UI
     using System.Windows.Media.Animation;
     using System.Windows.Media.Imaging;
     using System.Windows.Media.Media3D;
-    using com.alvoto.MediaPlayer.ClassBase;
 
 
     public partial class AlbumSelectedControl : System.Windows.Controls.UserControl

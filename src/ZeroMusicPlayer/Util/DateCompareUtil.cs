@@ -3,7 +3,7 @@ using System.Windows;
 using MPU = com.alvoto.MediaPlayer.Util;
 
 
-namespace com.alvoto.ZeroMusicPlayer.Util
+namespace com.alvoto.MediaPlayer.Util
 {
     class DateCompareUtil
     {
