@@ -12,7 +12,7 @@ namespace com.alvoto.MediaPlayer
         [System.Diagnostics.DebuggerNonUserCode]
         public void InitializeComponent()
         {
-            this.StartupUri = new System.Uri("PlayerMainWindow.xaml", System.UriKind.Relative);
+            this.StartupUri = new System.Uri("Player/PlayerMainWindow.xaml", System.UriKind.Relative);
         }
 
         [System.STAThreadAttribute()]
