@@ -305,6 +305,7 @@ namespace com.alvoto.MediaPlayer.Player
                     // sits at the centre.
                     firstAlbumIndex = 0 + 4;
                     if (maxAlbumCount < 19) firstAlbumIndex = maxAlbumCount - (15);
+                    if (firstAlbumIndex < 0) firstAlbumIndex = 0;
                     setAlbumDisplay();
             }
             catch (Exception e)
