@@ -27,17 +27,15 @@ namespace WMPLib
 
     public class WindowsMediaPlayerClass
     {
-        private const string LIBRARYFILENAME = "MediaLibrary.txt";
-        private string libraryPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, LIBRARYFILENAME);
-        private string[] attributeNames = new string[0];
         private List<IWMPMedia> library = new List<IWMPMedia>();
 
         public WindowsMediaPlayerClass()
         {
+            string libraryPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MediaLibrary.txt");
             if (!File.Exists(libraryPath)) return;
             string[] lines = File.ReadAllLines(libraryPath);
             if (lines.Length == 0) return;
-            attributeNames = lines[0].Split('\t');
+            string[] attributeNames = lines[0].Split('\t');
             for (int i = 1; i < lines.Length; i++)
             {
                 if (lines[i].Length > 0) library.Add(new Media(attributeNames, lines[i].Split('\t')));
@@ -60,23 +58,11 @@ namespace WMPLib
         }
 
         /// <summary>
-        /// Puts a new item with the given SourceURL into the library and its file.
+        /// Puts a new item with the given SourceURL into this player's library.
         /// </summary>
         public IWMPMedia add(string bstrURL)
         {
-            if (Array.IndexOf(attributeNames, "SourceURL") < 0)
-            {
-                attributeNames = new string[] { "SourceURL" };
-                File.WriteAllText(libraryPath, "SourceURL" + Environment.NewLine);
-                library.Clear();
-            }
-            string[] values = new string[attributeNames.Length];
-            for (int i = 0; i < values.Length; i++)
-            {
-                values[i] = attributeNames[i] == "SourceURL" ? bstrURL : "";
-            }
-            File.AppendAllText(libraryPath, string.Join("\t", values) + Environment.NewLine);
-            Media media = new Media(attributeNames, values);
+            Media media = new Media(new string[] { "SourceURL" }, new string[] { bstrURL });
             library.Add(media);
             return media;
         }
