@@ -526,8 +526,8 @@ namespace com.alvoto.MediaPlayer.Player
                     if (artistName.StartsWith(startAlphabet))
                     {
                         index = albumSortedList.IndexOfKey(artistName);
-                        // Subtracting 5 makes the match land in the centre slot. A match at index
-                        // 5 or lower gives 0 or less, and the caller does not move for that.
+                        // Subtracting 5 makes the match land in the centre slot. The first real
+                        // album, after the five blank entries, gives 0; -1 means no match.
                         index = index - MAXALBUMDISPLAYCOUNT / 2;
                         return index;
                     }
@@ -797,16 +797,19 @@ namespace com.alvoto.MediaPlayer.Player
             {
                 // demoFormStarted prevents a second dialog. ShowDialog runs a nested message loop
                 // in which the timer can tick again. Nothing interrupts when the license is valid
-                // or nothing is playing.
-                if (!isLicenseValid && !demoFormStarted && isPlaying)
+                // or nothing is playing, paused included.
+                if (!isLicenseValid && !demoFormStarted && isPlaying && !isPlayerPaused)
                 {
                     demoFormStarted = true;
+                    // PlayerPlay sets PlayMode; browsing the strip with the music on stays so.
+                    int modeBeforeDemo = playerMode;
                     PlayerPause();
                     DemoForm demoForm = new DemoForm();
                     demoForm.ShowDialog();
                     // The source is unchanged, so PlayerPlay resumes from the paused position
                     // instead of reopening the file.
                     PlayerPlay();
+                    playerMode = modeBeforeDemo;
                     demoFormStarted = false;
                 }
             }
@@ -1310,6 +1313,7 @@ namespace com.alvoto.MediaPlayer.Player
                 // instead of going below zero.
                 if (temp.TotalMilliseconds <= 1000)
                 {
+                    isFastForwardRewind = false;
                     stopFastForwardRewind();
                     return;
                 }
@@ -1412,6 +1416,7 @@ namespace com.alvoto.MediaPlayer.Player
                 indexCurrentMediaItem = albumSelectedSongList.Count - 1;
                 setSelectedAlbumSongInfo(indexCurrentMediaItem);
             }
+            setSongHighlight();
             if (isPlaying)
             {
                 isPlaying = false; //to release processing of the PlayerPlay-function
@@ -1472,9 +1477,10 @@ namespace com.alvoto.MediaPlayer.Player
         private void setVolume()
         {
             // Snaps the volume down to a multiple of 0.05. For example, 0.37 gives 37/5 = 7.4,
-            // truncated to 7, times 0.05 = 0.35. Rounding to two decimals removes floating residue
-            // such as 0.35000000000000003.
-            double tmp = Math.Truncate(playerVolume * 100 / (VOLUMECHANGESTEP*100));
+            // truncated to 7, times 0.05 = 0.35. Rounding before the truncation and after the
+            // multiplication removes floating residue such as 10.999999999999998 or
+            // 0.35000000000000003, so a step never loses a whole 0.05.
+            double tmp = Math.Truncate(Math.Round(playerVolume * 100 / (VOLUMECHANGESTEP*100), 6));
             tmp = tmp * VOLUMECHANGESTEP;
             tmp = Math.Round(tmp, 2, MidpointRounding.ToEven);
             playerVolume = tmp;
@@ -1780,7 +1786,7 @@ namespace com.alvoto.MediaPlayer.Player
                         if (re.IsMatch(key))
                         {
                             int newIndex = searchArtistMedia(mediaSortCriteria, e.Key.ToString());
-                            if (newIndex > 0)
+                            if (newIndex >= 0)
                             {
                                 int direction = 1;
                                 // Moving to a later album uses direction -1, which animates the
