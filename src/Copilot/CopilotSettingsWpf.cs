@@ -285,9 +285,9 @@ namespace com.alvoto.Copilot
 
                 btn = setWidgetData();
 
-                // The DataSet is emptied and the settings table attached, so the XML holds just
-                // this one row.
-                dsWidgets.Clear();
+                // The DataSet's tables are removed and the settings table attached, so the XML
+                // holds just this one row.
+                dsWidgets.Tables.Clear();
                 dsWidgets.Tables.Add(dtSettings);
                 fs = new FileStream(settingsPath, FileMode.Create, FileAccess.Write);
                 // IgnoreSchema writes plain elements without an inline schema, which is why
@@ -346,9 +346,8 @@ namespace com.alvoto.Copilot
                 row["ContinuePlayDuringSelection"] = Convert.ToString(continuePlayDuringSelection);
                 row["IsHidden"] = Convert.ToString(isHidden);
                 row["IsDocked"] = Convert.ToString(isDocked);
-                // DockingImage is always written as "smallCopilot.png", regardless of the
-                // DockingImage property. ImageIndex and IsAutoStart are never written.
-                row["DockingImage"] = Convert.ToString("smallCopilot.png");
+                // ImageIndex and IsAutoStart are never written.
+                row["DockingImage"] = Convert.ToString(dockingImage);
 
                 dtSettings.Rows.Add(row);
   

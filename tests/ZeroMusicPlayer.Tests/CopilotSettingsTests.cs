@@ -53,6 +53,14 @@ namespace ZeroMusicPlayer.Tests
             Assert.True(restored.ShowHelpAtStart);
             Assert.True(restored.IsHidden);
             Assert.True(restored.IsDocked);
+
+            restored.Opacity = 0.5;
+            Assert.True(restored.SaveSettings());
+            Assert.True(restored.SaveSettings());
+            CopilotSettingsWpf savedTwice = new CopilotSettingsWpf();
+            Assert.True(savedTwice.RetrieveSettings());
+            Assert.Equal(0.5, savedTwice.Opacity);
+            Assert.Equal("albumList", savedTwice.AlbumSelectionCriteria);
         }
 
         [Fact]

@@ -62,8 +62,23 @@ namespace ZeroMusicPlayer.Tests
 
             byte[] request = new Encrypt().DecryptFile(requestFile, true).ToArray();
             Assert.Equal("MachineName = " + Environment.MachineName + ":UserName = " + Environment.UserName,
-                Encoding.Unicode.GetString(request).TrimEnd('\0'));
+                Encoding.Unicode.GetString(request));
             File.Delete(requestFile);
+        }
+
+        [Fact]
+        public void EncryptedDataDecryptsBackExactly()
+        {
+            byte[] plain = Encoding.ASCII.GetBytes("MachineName = " + Environment.MachineName);
+            Encrypt encrypt = new Encrypt();
+
+            Assert.Equal(plain, encrypt.DecryptBase64String(encrypt.EncryptMemoryStreamToBase64String(new MemoryStream(plain))).ToArray());
+
+            string rawFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "encrypted.dat");
+            Assert.True(encrypt.EncryptMemoryStreamToFile(rawFile, new MemoryStream(plain), false));
+            Assert.NotEqual(plain, File.ReadAllBytes(rawFile));
+            Assert.Equal(plain, encrypt.DecryptFile(rawFile, false).ToArray());
+            File.Delete(rawFile);
         }
 
         [Fact]

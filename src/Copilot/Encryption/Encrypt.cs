@@ -87,9 +87,8 @@ namespace com.alvoto.Copilot.Encryption
                 ICryptoTransform decryptor = rijndael.CreateDecryptor(key, iv);
                 CryptoStream cs = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
 
-                byte[] buffer = new byte[memoryStream.Length];
-                cs.Read(buffer, 0, buffer.Length);
-                result = new MemoryStream(buffer);
+                cs.CopyTo(result);
+                result.Position = 0;
             }
             catch (Exception ex)
             {
@@ -138,12 +137,13 @@ namespace com.alvoto.Copilot.Encryption
 
                 using (ICryptoTransform decryptor = rij.CreateDecryptor(key, iv))
                 {
-                    using (CryptoStream cs = new CryptoStream(msData, decryptor, CryptoStreamMode.Read))
+                    using (CryptoStream cs = new CryptoStream(msData, decryptor, CryptoStreamMode.Write, true))
                     {
-                        cs.Read(input, 0, input.Length);
+                        cs.Write(input, 0, input.Length);
                         cs.FlushFinalBlock();
                     }
                 }
+                msData.Position = 0;
             }
             catch (Exception ex)
             {
@@ -355,7 +355,9 @@ namespace com.alvoto.Copilot.Encryption
                     }
                     else
                     {
-                        bResult = WriteMemoryStreamToFile(destFile, data);
+                        // the encrypted bytes are written as they are
+                        byte[] encrypted = Convert.FromBase64String(EncryptMemoryStreamToBase64String(data));
+                        bResult = WriteMemoryStreamToFile(destFile, new MemoryStream(encrypted));
                     }
 
                 }
