@@ -37,12 +37,14 @@ public class AppLog
             bool fileLarge = this.checkErrorLogSize(fName);
             // The append flag is the inverse of the size check: a log larger than the limit is
             // overwritten with this single line.
-            StreamWriter swErrFile = new StreamWriter(fName, !fileLarge, Encoding.ASCII);
-            // Text is written as ASCII, so characters outside that range are replaced.
-            String outLine = System.DateTime.Now.ToString() + ";" + Text;
-            swErrFile.WriteLine(outLine);
-            swErrFile.Flush();
-            swErrFile.Close();
+            using (StreamWriter swErrFile = new StreamWriter(fName, !fileLarge, Encoding.ASCII))
+            {
+                // Text is written as ASCII, so characters outside that range are replaced.
+                String outLine = System.DateTime.Now.ToString() + ";" + Text;
+                swErrFile.WriteLine(outLine);
+                swErrFile.Flush();
+                swErrFile.Close();
+            }
         }
         catch (Exception ex)
         {
@@ -90,11 +92,13 @@ public class AppLog
             }
 
             String fName = this.filePath + "User.log";
-            StreamWriter swErrFile = new StreamWriter(fName, true, Encoding.ASCII);
-            String outLine = System.DateTime.Now.ToString() + ";" + Text;
-            swErrFile.WriteLine(outLine);
-            swErrFile.Flush();
-            swErrFile.Close();
+            using (StreamWriter swErrFile = new StreamWriter(fName, true, Encoding.ASCII))
+            {
+                String outLine = System.DateTime.Now.ToString() + ";" + Text;
+                swErrFile.WriteLine(outLine);
+                swErrFile.Flush();
+                swErrFile.Close();
+            }
         }
         catch (Exception ex)
         {

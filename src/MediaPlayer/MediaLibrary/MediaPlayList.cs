@@ -99,11 +99,10 @@ namespace com.alvoto.MediaPlayer.MediaLibrary
                             mpld.ArtistName = albumKey;
 
                             // A leading "The " is removed from the sort name only, so "The Band"
-                            // sorts under "Band" while ArtistName keeps the full name. Replace
-                            // removes every "The " in the name, not just the first.
+                            // sorts under "Band" while ArtistName keeps the full name.
                             if (albumKey.StartsWith("The "))
                             {
-                                albumKey = albumKey.Trim().Replace("The ", "").Trim();
+                                albumKey = albumKey.Substring(4).Trim();
                             }
 
                             mpld.SortArtistName = albumKey;
@@ -226,7 +225,7 @@ namespace com.alvoto.MediaPlayer.MediaLibrary
 
                             if (albumKey.StartsWith("The "))
                             {
-                                albumKey = albumKey.Trim().Replace("The ", "").Trim();
+                                albumKey = albumKey.Substring(4).Trim();
                             }
 
                             mpld.SortArtistName = albumKey;
@@ -329,12 +328,12 @@ namespace com.alvoto.MediaPlayer.MediaLibrary
                     // Unlike the album views, names starting "The The" keep their article here.
                     if (artName.StartsWith("The ") && (!artName.StartsWith("The The")) )
                     {
-                        artName = artName.Trim().Replace("The ", "").Trim();
+                        artName = artName.Substring(4).Trim();
                     }
                     mold.MediaObject = media;
                     mold.AlbumName = media.getItemInfo("WM/AlbumTitle");
                     mold.AlbumGenre = media.getItemInfo("WM/Genre");
-                    mold.ArtistName = artName;
+                    mold.ArtistName = media.getItemInfo("WM/AlbumArtist");
                     mold.ContentID = media.getItemInfo("WM/WMContentID");
                     mold.TrackingID = media.getItemInfo("TrackingID");
                     mold.SongTitle = media.name;
@@ -346,9 +345,9 @@ namespace com.alvoto.MediaPlayer.MediaLibrary
                     mold.AlbumReleaseYear = media.getItemInfo("ReleaseDateYear");
                     mold.SongReleaseYear = media.getItemInfo("ReleaseDateYear");
                     mold.SortAlbumName = media.getItemInfo("AlbumIDAlbumArtist");
-                    // This overwrites the earlier SortArtistName, so the stored sort name is the
-                    // unmodified album artist.
-                    mold.SortArtistName = media.getItemInfo("WM/AlbumArtist");
+                    // This overwrites the earlier SortArtistName with the name without its leading
+                    // article, as in the album views.
+                    mold.SortArtistName = artName;
                     mold.CollectionGroupID = collectionGroupID;
                     mold.CollectionID = media.getItemInfo("WM/WMCollectionID");
                     mold.SongTrackNumber = media.getItemInfo("WM/TrackNumber");

@@ -437,6 +437,7 @@ namespace com.alvoto.MediaPlayer.Player
                 if (maxIndex >  maxAlbumCount)
                 {
                     startIndex = maxAlbumCount - 6;
+                    maxIndex = maxAlbumCount;
                 }
                 
                 SortedList albumSortedList = albumList[listName] as SortedList;

@@ -114,48 +114,48 @@ namespace com.alvoto.MediaPlayer.UI
             // silently stops its click events.
             if (hitGeometryModel3D == this.viewport3D.FindName("CenterAlbumGeometryModel3D") as GeometryModel3D)
             {
-                this.CenterAlbumClicked();
+                this.CenterAlbumClicked?.Invoke();
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album0GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(0);
+                this.AlbumClicked?.Invoke(0);
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album1GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(1);
+                this.AlbumClicked?.Invoke(1);
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album2GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(2);
+                this.AlbumClicked?.Invoke(2);
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album3GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(3);
+                this.AlbumClicked?.Invoke(3);
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album4GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(4);
+                this.AlbumClicked?.Invoke(4);
             }
             
             if (hitGeometryModel3D == this.viewport3D.FindName("Album6GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(6);
+                this.AlbumClicked?.Invoke(6);
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album7GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(7);
+                this.AlbumClicked?.Invoke(7);
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album8GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(8);
+                this.AlbumClicked?.Invoke(8);
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album9GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(9);
+                this.AlbumClicked?.Invoke(9);
             }
             if (hitGeometryModel3D == this.viewport3D.FindName("Album10GeometryModel3D") as GeometryModel3D)
             {
-                this.AlbumClicked(10);
+                this.AlbumClicked?.Invoke(10);
             }
             // Stop the hit test enumeration since we found our hit.
             return HitTestResultBehavior.Stop;
@@ -648,7 +648,8 @@ namespace com.alvoto.MediaPlayer.UI
             }
             catch (Exception ex)
             {
-                string err = ex.Message;
+                AppLog log = new AppLog();
+                log.writeToErrorLog(ex.Message + " - AlbumFlowControl:SetAlbumFlowImage");
             }
         }
 

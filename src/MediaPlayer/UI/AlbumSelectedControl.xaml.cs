@@ -350,7 +350,8 @@ namespace com.alvoto.MediaPlayer.UI
             }
             catch (Exception ex)
             {
-                String errmsg = ex.Message;
+                AppLog log = new AppLog();
+                log.writeToErrorLog(ex.Message + " - AlbumSelectedControl:SetAlbumSelectedImage");
             }
         }
 
