@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using MPU = com.alvoto.MediaPlayer.Util;
-using CSS = System.Runtime;
 
 namespace com.alvoto.MediaPlayer
 {

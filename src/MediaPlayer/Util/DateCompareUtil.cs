@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using MPU = com.alvoto.MediaPlayer.Util;
 
 
 namespace com.alvoto.MediaPlayer.Util
