@@ -40,8 +40,8 @@ namespace com.alvoto.MediaPlayer.Player
         /// </summary>
         private const int STEPSTOCENTERALBUM = 5;
         /// <summary>
-        /// Must equal the number of albumFlowImage_ slots filled in fillAlbumFlowDisplay, which is
-        /// 11.
+        /// The number of albumFlowImage_ slots in the strip, all of which fillAlbumFlowDisplay
+        /// fills.
         /// </summary>
         private const int MAXALBUMDISPLAYCOUNT = 11;
         private string mediaSortCriteria = "artistYearAlbumList";
@@ -388,7 +388,7 @@ namespace com.alvoto.MediaPlayer.Player
 
                 // Slots past the end of the list get a null image, which clears any cover left
                 // from the previous page. Each slot's image and its shadow get the same bitmap.
-                for (int i = 0; i < 11; i++)
+                for (int i = 0; i < MAXALBUMDISPLAYCOUNT; i++)
                 {
                     BitmapImage bitMapImage = null;
 
@@ -399,7 +399,7 @@ namespace com.alvoto.MediaPlayer.Player
                         imagePath = item.AlbumImageFile;
                         // The centre slot's cover path is remembered for doAlbumSelectedAnimation,
                         // which shows it enlarged.
-                        if (i == 5) fnCenterAlbumArt = imagePath;
+                        if (i == STEPSTOCENTERALBUM) fnCenterAlbumArt = imagePath;
                         // An empty path leaves the slot blank. getAlbumDisplayList turns missing
                         // files into the blank cover, so only albums with no cover at all come
                         // through empty.
@@ -475,7 +475,7 @@ namespace com.alvoto.MediaPlayer.Player
                     lastAlbumIndex = maxIndex - 1;
                     // The centre is always the sixth entry of the window, matching slot 5 in
                     // fillAlbumFlowDisplay.
-                    centerAlbumIndex = startIndex + 5;
+                    centerAlbumIndex = startIndex + STEPSTOCENTERALBUM;
                
             }
             catch (System.Exception e)

@@ -313,7 +313,7 @@ namespace com.alvoto.MediaPlayer.UI
             double percentAnimation = 0;
             // DateTime ticks are 100 ns, so 10000 ticks make 1 ms and 600 ms is 6,000,000 ticks. A
             // 16.7 ms frame gives a ratio of about 0.028.
-            long timeFrame = (10000 * this.animationTimeTotal);
+            long timeFrame = (TimeSpan.TicksPerMillisecond * this.animationTimeTotal);
             long ticks = (System.DateTime.Now.Ticks - animationFrameTicksStart);
             double numerator = System.Convert.ToDouble(ticks);
             double divisor = System.Convert.ToDouble(timeFrame);
