@@ -162,8 +162,8 @@ namespace com.alvoto.MediaPlayer.Player
             this.initWindowHeight = Height;
 
             this.maxScreenRectangle = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
-            maxScreenWidth = Convert.ToDouble(maxScreenRectangle.Width);
-            maxScreenHeight = Convert.ToDouble(maxScreenRectangle.Height);
+            maxScreenWidth = maxScreenRectangle.Width;
+            maxScreenHeight = maxScreenRectangle.Height;
 
             // The EULA dialog is shown from the constructor, before the window appears. If it is
             // declined, startProgram is skipped and Window_Loaded closes the window.
@@ -303,8 +303,8 @@ namespace com.alvoto.MediaPlayer.Player
                     albumList=InitializeMediaPlayer();
                     // With 19 or more albums, the strip opens with album 4 in slot 0, so album 9
                     // sits at the centre.
-                    firstAlbumIndex = 0 + 4;
-                    if (maxAlbumCount < 19) firstAlbumIndex = maxAlbumCount - (15);
+                    firstAlbumIndex = 4;
+                    if (maxAlbumCount < 19) firstAlbumIndex = maxAlbumCount - 15;
                     if (firstAlbumIndex < 0) firstAlbumIndex = 0;
                     setAlbumDisplay();
             }
@@ -394,8 +394,7 @@ namespace com.alvoto.MediaPlayer.Player
 
                     if (i < listCount)
                     {
-                        MediaPlayListData item = new MediaPlayListData();
-                        item = list.GetByIndex(i) as MediaPlayListData;
+                        MediaPlayListData item = list.GetByIndex(i) as MediaPlayListData;
                         imagePath = item.AlbumImageFile;
                         // The centre slot's cover path is remembered for doAlbumSelectedAnimation,
                         // which shows it enlarged.
@@ -443,9 +442,7 @@ namespace com.alvoto.MediaPlayer.Player
                 SortedList albumSortedList = albumList[listName] as SortedList;
                 for (int i = startIndex; i < maxIndex; i++)
                 {
-                    string sortKey = albumSortedList.GetKey(i) as String;
-                    MediaPlayListData item = new MediaPlayListData();
-                    item = albumSortedList.GetByIndex(i) as MediaPlayListData;
+                    MediaPlayListData item = albumSortedList.GetByIndex(i) as MediaPlayListData;
                     string fileName = item.AlbumImageFile;
                     if (fileName.Length > 0)
                     {
@@ -455,8 +452,8 @@ namespace com.alvoto.MediaPlayer.Player
                         if (!File.Exists(fileName))
                         {
                             string fn = appDirectory;
-                            char dsiSeparator = System.IO.Path.DirectorySeparatorChar;
-                            string ds = dsiSeparator.ToString();
+                            char directorySeparator = System.IO.Path.DirectorySeparatorChar;
+                            string ds = directorySeparator.ToString();
                             if (!fn.EndsWith(ds)) fn += ds;
                             fn = appDirectory + "Settings"+ ds+"BlankAlbumCover.jpg";
                             item.AlbumImageFile = fn;
@@ -513,10 +510,8 @@ namespace com.alvoto.MediaPlayer.Player
         {
             int index = -1;
 
-            SortedList albumDisplayList;
             try
             {
-                albumDisplayList = new SortedList();
                 SortedList albumSortedList = albumList[listName] as SortedList;
                 // Keys are scanned in sorted order, so the first key that starts with the letter
                 // is the earliest match. StartsWith here is case-sensitive.
@@ -552,7 +547,6 @@ namespace com.alvoto.MediaPlayer.Player
                 // An album with an empty group ID is not opened.
                 if (album.CollectionGroupID.Length < 1) return;
 
-                albumSelectedSongList = null;
                 albumSelectedSongList = mpl.GetCollectionGroupPlayList(album.CollectionGroupID);
 
                 // A newly selected album always starts at its first track and in a stopped state.
@@ -653,10 +647,6 @@ namespace com.alvoto.MediaPlayer.Player
         {
             AlbumPlaybackInfo albumPlaybackInfo = (AlbumPlaybackInfo)sender;
             if (albumPlaybackInfo == null) return;
-            string name = albumPlaybackInfo.Name; ;
-            string obj = "Song_";
-            int number=0;
-            int.TryParse(name.Replace(obj,""), out number);
 
             // The highlight is set before indexCurrentMediaItem changes. PlayerPlay highlights the
             // new row again once playback starts.
@@ -762,17 +752,17 @@ namespace com.alvoto.MediaPlayer.Player
         {
             // Help opens on a separate thread, so starting the external viewer does not block the
             // UI thread.
-            ThreadStart wParams = new ThreadStart(showHelp);
-            System.Threading.Thread t = new System.Threading.Thread(wParams);
-            t.Start();
+            ThreadStart threadDelegate = new ThreadStart(showHelp);
+            System.Threading.Thread helpThread = new System.Threading.Thread(threadDelegate);
+            helpThread.Start();
         }
 
         private void showHelp()
         {
             try
             {
-                char dsiSeparator = System.IO.Path.DirectorySeparatorChar;
-                string ds = dsiSeparator.ToString();
+                char directorySeparator = System.IO.Path.DirectorySeparatorChar;
+                string ds = directorySeparator.ToString();
                 string helpPath = appDirectory;
                 if (!helpPath.EndsWith(ds)) helpPath += ds;
                 helpPath += "Help\\ZeroHelp.html";
@@ -986,8 +976,7 @@ namespace com.alvoto.MediaPlayer.Player
             isWindowsVistaOrHigher = false;
             try
             {
-                Version version = new Version();
-                version = Environment.OSVersion.Version;
+                Version version = Environment.OSVersion.Version;
                 string windowsVersion=version.Major.ToString()+"."+version.Minor.ToString();
                 switch (windowsVersion)
                 {
@@ -1017,8 +1006,6 @@ namespace com.alvoto.MediaPlayer.Player
         private bool checkMediaPlayerVersion()
         {
             bool isVersionOk = false;
-            string version = "00";
-            string entrypoint = "";
             return isVersionOk;
         }
 
@@ -1056,7 +1043,7 @@ namespace com.alvoto.MediaPlayer.Player
             // playerVolume.
             myMediaPlayer.Volume = MINVOLUME;
             Thread.Sleep(50);
-            string sourceFile = getPlayingAlbumSongSourceFile(indexCurrentMediaItem) as String;
+            string sourceFile = getPlayingAlbumSongSourceFile(indexCurrentMediaItem);
             
             Uri uriFile = new Uri(sourceFile);
             string source = "";
@@ -1161,7 +1148,7 @@ namespace com.alvoto.MediaPlayer.Player
 
             doAlbumDisplayResizeRow(1.3);
 
-            gridAlbumSelected.Opacity = gridAlbumSelected.Opacity - 1.0 * opacityChangeStep;
+            gridAlbumSelected.Opacity = gridAlbumSelected.Opacity - opacityChangeStep;
             }
             
             // In play mode the selected album fades in at 1.2 times the step. The strip fades out
@@ -1360,7 +1347,7 @@ namespace com.alvoto.MediaPlayer.Player
         private void stopFastForwardRewind()
         {
             timerFastForwardRewind.Stop();
-            timerFastForwardRewind.IsEnabled = false; ;
+            timerFastForwardRewind.IsEnabled = false;
             myMediaPlayer.Volume = playerVolume;
             // After a seek the pause button shows again, because the track is still playing.
             btnPause.Visibility = Visibility.Visible;
@@ -2138,8 +2125,6 @@ namespace com.alvoto.MediaPlayer.Player
                 double windowHeight = Height;
                 double locLeft=Left;
                 double locTop=Top;
-                double maxScreenWidth = Convert.ToDouble(maxScreenRectangle.Width);
-                double maxScreenHeight = Convert.ToDouble(maxScreenRectangle.Height);
 
                 // Keeps the window inside the primary screen's working area with a 10-pixel
                 // margin. Positions on other monitors are pulled onto the primary screen.
@@ -2248,7 +2233,7 @@ namespace com.alvoto.MediaPlayer.Player
 
     private void btnIncreaseOpacity_Click(object sender, RoutedEventArgs e)
     {
-        double opacity = Opacity * 1.1; ;
+        double opacity = Opacity * 1.1;
         if (opacity >= 1.0) opacity = 1.0;
         Opacity = opacity;
         copilotOpacity = Opacity;
