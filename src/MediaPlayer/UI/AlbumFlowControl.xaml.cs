@@ -70,11 +70,11 @@ namespace com.alvoto.MediaPlayer.UI
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
             base.OnMouseDown(e);
-            Point mouseUpPoint = e.GetPosition(this.viewport3D);
+            Point mousePosition = e.GetPosition(this.viewport3D);
 
             if (e.LeftButton == MouseButtonState.Pressed)
             {
-                VisualTreeHelper.HitTest(this.viewport3D, null, new HitTestResultCallback(hitTestUp), new PointHitTestParameters(mouseUpPoint));
+                VisualTreeHelper.HitTest(this.viewport3D, null, new HitTestResultCallback(hitTestUp), new PointHitTestParameters(mousePosition));
             }
         }
 
@@ -226,15 +226,14 @@ namespace com.alvoto.MediaPlayer.UI
             long ticksDiff = System.DateTime.Now.Ticks - frameTicks;
             double ticksDiffConvert = System.Convert.ToDouble(ticksDiff);
             double animationTimeTotalConvert = System.Convert.ToDouble(animationTimeTotalInTicks);
-            double percentTemp = ticksDiffConvert / animationTimeTotalConvert;
-            percent = 1 * percentTemp;
+            percent = ticksDiffConvert / animationTimeTotalConvert;
             return percent;
         }
 
         private double calcRotationAngle(double angle, double percentAnimation, double accelerationFactor)
         {
             double rotationAngle = 0;
-            rotationAngle = (1.0) * percentAnimation * accelerationFactor * angle;
+            rotationAngle = percentAnimation * accelerationFactor * angle;
             return rotationAngle;
         }
 
@@ -313,12 +312,12 @@ namespace com.alvoto.MediaPlayer.UI
         /// </summary>
         private double calcAlbumFlowAccelerationFactor()
         {
-            double z;
-            double x = 0.003;
-            double a = 1.7;
-            double offsetAlbumFlowConstant = 35;
-            z = offsetAlbumFlowConstant * (Math.Pow(distanceRemainingAlbumFlow, a) + x);
-            return z;
+            double acceleration;
+            double offset = 0.003;
+            double exponent = 1.7;
+            double factor = 35;
+            acceleration = factor * (Math.Pow(distanceRemainingAlbumFlow, exponent) + offset);
+            return acceleration;
         }
 
         /// <summary>
@@ -328,8 +327,8 @@ namespace com.alvoto.MediaPlayer.UI
         /// </summary>
         private void rotateCenterAlbumFlowRight(double angle)
         {
-            double zeroValueAngleAlbumFlow5 = albumFlowRotate3D_5.Angle;
-            double zeroValueAngleAlbumFlow6 = albumFlowRotate3D_6.Angle;
+            double previousAngleAlbumFlow5 = albumFlowRotate3D_5.Angle;
+            double previousAngleAlbumFlow6 = albumFlowRotate3D_6.Angle;
 
             albumFlowRotate3D_5.Angle = albumFlowRotate3D_5.Angle - angle;
             albumFlowRotate3D_6.Angle = albumFlowRotate3D_6.Angle - angle;
@@ -344,11 +343,11 @@ namespace com.alvoto.MediaPlayer.UI
             // keeps its last valid pose.
             if (Double.IsNaN(albumFlowRotate3D_5.Angle))
             {
-                albumFlowRotate3D_5.Angle = zeroValueAngleAlbumFlow5;
+                albumFlowRotate3D_5.Angle = previousAngleAlbumFlow5;
             }
             if (Double.IsNaN(albumFlowRotate3D_6.Angle))
             {
-                albumFlowRotate3D_6.Angle = zeroValueAngleAlbumFlow6;
+                albumFlowRotate3D_6.Angle = previousAngleAlbumFlow6;
             }
 
             // The reflection uses separate transforms, so it is copied after every change or it
@@ -364,7 +363,7 @@ namespace com.alvoto.MediaPlayer.UI
         /// </summary>
         private void rotateCenterAlbumFlowLeft(double angle)
         {
-            double zeroValueAngleAlbumFlow5 = albumFlowRotate3D_5.Angle;
+            double previousAngleAlbumFlow5 = albumFlowRotate3D_5.Angle;
 
             albumFlowRotate3D_5.Angle = albumFlowRotate3D_5.Angle + angle;
             albumFlowRotate3D_4.Angle = albumFlowRotate3D_4.Angle + angle;
@@ -377,7 +376,7 @@ namespace com.alvoto.MediaPlayer.UI
 
             if (Double.IsNaN(albumFlowRotate3D_5.Angle))
             {
-                albumFlowRotate3D_5.Angle = zeroValueAngleAlbumFlow5;
+                albumFlowRotate3D_5.Angle = previousAngleAlbumFlow5;
             }
 
             albumFlowShadowRotate3D_5.Angle = albumFlowRotate3D_5.Angle;
@@ -641,9 +640,9 @@ namespace com.alvoto.MediaPlayer.UI
         {
             try
             {
-                System.Windows.Media.ImageBrush d = (System.Windows.Media.ImageBrush)this.FindName(albumFlowImageBrush);
+                System.Windows.Media.ImageBrush imageBrush = (System.Windows.Media.ImageBrush)this.FindName(albumFlowImageBrush);
 
-                d.ImageSource = img;
+                imageBrush.ImageSource = img;
 
             }
             catch (Exception ex)

@@ -94,9 +94,6 @@ namespace com.alvoto.MediaPlayer.UI
                 return HitTestResultBehavior.Continue;
             }
 
-            GeometryModel3D m3d = model;
-            GeometryModel3D hitGeo = viewport3D.FindName("CenterAlbumGeometryModel3D") as GeometryModel3D;
-
             // The search stops at the first mesh model hit, which is the nearest one.
             return HitTestResultBehavior.Stop;
         }
@@ -223,7 +220,7 @@ namespace com.alvoto.MediaPlayer.UI
         private void rotateCenterAlbumSelectedRight(double angle)
         {
             // Saves the angle so it can be restored if the new value is NaN.
-            double strangeAngle = this.albumSelectedRotate3D_5.Angle;
+            double previousAngle = this.albumSelectedRotate3D_5.Angle;
             this.albumSelectedRotate3D_5.Angle = this.albumSelectedRotate3D_5.Angle - angle;
             
             // Clamps at 0 degrees.
@@ -236,7 +233,7 @@ namespace com.alvoto.MediaPlayer.UI
             //if this occurs just ignore and keep going.
             if (double.IsNaN(this.albumSelectedRotate3D_5.Angle))
             {
-                this.albumSelectedRotate3D_5.Angle = strangeAngle;
+                this.albumSelectedRotate3D_5.Angle = previousAngle;
             }
 
             this.albumSelectedShadowRotate3D_5.Angle = this.albumSelectedRotate3D_5.Angle;
@@ -244,7 +241,7 @@ namespace com.alvoto.MediaPlayer.UI
 
         private void rotateCenterAlbumSelectedLeft(double angle)
         {
-            double strangeAngle = this.albumSelectedRotate3D_5.Angle;
+            double previousAngle = this.albumSelectedRotate3D_5.Angle;
             this.albumSelectedRotate3D_5.Angle = this.albumSelectedRotate3D_5.Angle + angle;
             
             // Clamps at viewAngleAlbumSelected, 50 degrees, so the last step cannot overshoot.
@@ -257,7 +254,7 @@ namespace com.alvoto.MediaPlayer.UI
             //if this occurs just ignore and keep going.
             if (double.IsNaN(this.albumSelectedRotate3D_5.Angle))
             {
-                this.albumSelectedRotate3D_5.Angle = strangeAngle;
+                this.albumSelectedRotate3D_5.Angle = previousAngle;
             }
 
             this.albumSelectedShadowRotate3D_5.Angle = this.albumSelectedRotate3D_5.Angle;
@@ -317,9 +314,7 @@ namespace com.alvoto.MediaPlayer.UI
             long ticks = (System.DateTime.Now.Ticks - animationFrameTicksStart);
             double numerator = System.Convert.ToDouble(ticks);
             double divisor = System.Convert.ToDouble(timeFrame);
-            double ratio = numerator / divisor;
-
-            percentAnimation = 1 * ratio;
+            percentAnimation = numerator / divisor;
 
             return percentAnimation;
         }
@@ -328,7 +323,7 @@ namespace com.alvoto.MediaPlayer.UI
         {
             double rotationAngle = 0;
 
-            rotationAngle = (1 * percentAnimation) * accelerationFactor * angle;
+            rotationAngle = percentAnimation * accelerationFactor * angle;
 
             return rotationAngle;
         }
