@@ -111,7 +111,7 @@ namespace com.alvoto.MediaPlayer.MediaLibrary
                             mpld.CollectionID = media.getItemInfo("WM/WMCollectionID");
                             mpld.CollectionGroupID = media.getItemInfo("WM/WMCollectionGroupID");
                             mpld.SongSourceFile = media.getItemInfo("SourceURL");
-                            mpld.AlbumImageFile = mpld.setAlbumImageFile(mpld.CollectionID, mpld.SongSourceFile);
+                            mpld.AlbumImageFile = mpld.GetAlbumImageFile(mpld.CollectionID, mpld.SongSourceFile);
 
                             mpld.AlbumReleaseYear = media.getItemInfo("ReleaseDateYear");
                             
@@ -234,7 +234,7 @@ namespace com.alvoto.MediaPlayer.MediaLibrary
                             mpld.CollectionID = media.getItemInfo("WM/WMCollectionID");
                             mpld.CollectionGroupID = media.getItemInfo("WM/WMCollectionGroupID");
                             mpld.SongSourceFile = media.getItemInfo("SourceURL");
-                            mpld.AlbumImageFile = mpld.setAlbumImageFile(mpld.CollectionID, mpld.SongSourceFile);
+                            mpld.AlbumImageFile = mpld.GetAlbumImageFile(mpld.CollectionID, mpld.SongSourceFile);
 
                             mpld.AlbumReleaseYear = media.getItemInfo("ReleaseDateYear");
                             
@@ -322,42 +322,42 @@ namespace com.alvoto.MediaPlayer.MediaLibrary
                 for (int i = 0; i < all.count; i++)
                 {
                     IWMPMedia media = all[i];
-                    MediaPlayListData mold = new MediaPlayListData();
+                    MediaPlayListData mpld = new MediaPlayListData();
                     String artName = media.getItemInfo("WM/AlbumArtist");
-                    mold.SortArtistName = artName;
+                    mpld.SortArtistName = artName;
                     // Unlike the album views, names starting "The The" keep their article here.
                     if (artName.StartsWith("The ") && (!artName.StartsWith("The The")) )
                     {
                         artName = artName.Substring(4).Trim();
                     }
-                    mold.MediaObject = media;
-                    mold.AlbumName = media.getItemInfo("WM/AlbumTitle");
-                    mold.AlbumGenre = media.getItemInfo("WM/Genre");
-                    mold.ArtistName = media.getItemInfo("WM/AlbumArtist");
-                    mold.ContentID = media.getItemInfo("WM/WMContentID");
-                    mold.TrackingID = media.getItemInfo("TrackingID");
-                    mold.SongTitle = media.name;
-                    mold.SongBitrate = media.getItemInfo("Bitrate");
-                    mold.SongComposer = media.getItemInfo("WM/Composer");
-                    mold.SongSourceFile = media.sourceURL;
-                    mold.SongDuration = media.duration;
-                    mold.SongDurationString = media.durationString;
-                    mold.AlbumReleaseYear = media.getItemInfo("ReleaseDateYear");
-                    mold.SongReleaseYear = media.getItemInfo("ReleaseDateYear");
-                    mold.SortAlbumName = media.getItemInfo("AlbumIDAlbumArtist");
+                    mpld.MediaObject = media;
+                    mpld.AlbumName = media.getItemInfo("WM/AlbumTitle");
+                    mpld.AlbumGenre = media.getItemInfo("WM/Genre");
+                    mpld.ArtistName = media.getItemInfo("WM/AlbumArtist");
+                    mpld.ContentID = media.getItemInfo("WM/WMContentID");
+                    mpld.TrackingID = media.getItemInfo("TrackingID");
+                    mpld.SongTitle = media.name;
+                    mpld.SongBitrate = media.getItemInfo("Bitrate");
+                    mpld.SongComposer = media.getItemInfo("WM/Composer");
+                    mpld.SongSourceFile = media.sourceURL;
+                    mpld.SongDuration = media.duration;
+                    mpld.SongDurationString = media.durationString;
+                    mpld.AlbumReleaseYear = media.getItemInfo("ReleaseDateYear");
+                    mpld.SongReleaseYear = media.getItemInfo("ReleaseDateYear");
+                    mpld.SortAlbumName = media.getItemInfo("AlbumIDAlbumArtist");
                     // This overwrites the earlier SortArtistName with the name without its leading
                     // article, as in the album views.
-                    mold.SortArtistName = artName;
-                    mold.CollectionGroupID = collectionGroupID;
-                    mold.CollectionID = media.getItemInfo("WM/WMCollectionID");
-                    mold.SongTrackNumber = media.getItemInfo("WM/TrackNumber");
-                    String aArtDir = mold.setAlbumImageFile(mold.CollectionID, mold.SongSourceFile);
-                    mold.SongImageFile = aArtDir;
-                    mold.AlbumImageFile = aArtDir;
+                    mpld.SortArtistName = artName;
+                    mpld.CollectionGroupID = collectionGroupID;
+                    mpld.CollectionID = media.getItemInfo("WM/WMCollectionID");
+                    mpld.SongTrackNumber = media.getItemInfo("WM/TrackNumber");
+                    String albumImageFile = mpld.GetAlbumImageFile(mpld.CollectionID, mpld.SongSourceFile);
+                    mpld.SongImageFile = albumImageFile;
+                    mpld.AlbumImageFile = albumImageFile;
                     // Keys are multiples of 10000 to keep library order under numeric sorting,
                     // e.g. the third track gets 30000, leaving gaps between entries.
                     int iKey = (  i + 1) * 10000;
-                    albumMedia.Add(iKey, mold);
+                    albumMedia.Add(iKey, mpld);
                 }
 
             }

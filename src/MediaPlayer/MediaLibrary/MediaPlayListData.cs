@@ -95,19 +95,19 @@ namespace com.alvoto.MediaPlayer.MediaLibrary
         }
 
         // Looks for the large album art image beside the song file
-        public string setAlbumImageFile(string collectionID, string directory)
+        public string GetAlbumImageFile(string collectionID, string songSourceFile)
         {
             // "Blank" is returned when the song file does not exist or no image matches; an error
             // returns an empty string instead, so callers must handle both.
             string imageFile = "Blank";
             try
             {
-                if (!File.Exists(directory))
+                if (!File.Exists(songSourceFile))
                 {
                     return imageFile;
                 }
 
-                DirectoryInfo dirInfo = new DirectoryInfo(Path.GetDirectoryName(directory));
+                DirectoryInfo dirInfo = new DirectoryInfo(Path.GetDirectoryName(songSourceFile));
                 // Example: collectionID "X1" matches "AlbumArt_X1_Large.jpg". An empty
                 // collectionID matches any large album art file in the folder.
                 FileInfo[] files = dirInfo.GetFiles("AlbumArt*" + collectionID + "*Large.jpg");
