@@ -67,7 +67,7 @@ namespace com.alvoto.Copilot
         /// </summary>
         private bool getWidgetSettings()
         {
-            bool btn = false;
+            bool retVal = false;
 
             try
             {
@@ -195,17 +195,17 @@ namespace com.alvoto.Copilot
                     }
                 }
 
-                btn = true;
+                retVal = true;
 
             }
             catch (Exception err)
             {
                 AppLog log = new AppLog();
                 log.writeToErrorLog(err.Message + "  - getWidgetSettings");
-                btn = false;
+                retVal = false;
             }
 
-            return btn;
+            return retVal;
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace com.alvoto.Copilot
         public bool RetrieveSettings()
         {
 
-            bool btn = false;
+            bool retVal = false;
 
             FileStream fs = null;
             try
@@ -236,11 +236,11 @@ namespace com.alvoto.Copilot
                         fs.Dispose();
                     }
 
-                    btn = getWidgetSettings();
+                    retVal = getWidgetSettings();
                 }
                 else
                 {
-                    return btn;
+                    return retVal;
                 }
 
             }
@@ -253,9 +253,9 @@ namespace com.alvoto.Copilot
                 }
                 AppLog log = new AppLog();
                 log.writeToErrorLog(err.Message + "  - RetrieveSettings");
-                btn = false;
+                retVal = false;
             }
-            return btn;
+            return retVal;
         }
         #endregion
 
@@ -267,7 +267,7 @@ namespace com.alvoto.Copilot
         /// </summary>
         public bool SaveSettings()
         {
-            bool btn = false;
+            bool retVal = false;
             FileStream fs = null;
             try
             {
@@ -283,7 +283,7 @@ namespace com.alvoto.Copilot
                     CreateTableStructure();
                 }
 
-                btn = setWidgetData();
+                retVal = setWidgetData();
 
                 // The DataSet's tables are removed and the settings table attached, so the XML
                 // holds just this one row.
@@ -301,7 +301,7 @@ namespace com.alvoto.Copilot
 
                 // The result of setWidgetData is overwritten, so a failure while filling the row
                 // still reports success if the file write succeeds.
-                btn = true;
+                retVal = true;
 
             }
             catch (Exception err)
@@ -312,9 +312,9 @@ namespace com.alvoto.Copilot
                 }
                 AppLog log = new AppLog();
                 log.writeToErrorLog(err.Message + "  - SaveSettings");
-                btn = false;
+                retVal = false;
             }
-            return btn;
+            return retVal;
         }
 
         public void AppendTable(DataSet ds, DataTable dt)
@@ -324,7 +324,7 @@ namespace com.alvoto.Copilot
 
         private bool setWidgetData()
         {
-            bool btn = false;
+            bool retVal = false;
 
             try
             {
@@ -351,17 +351,17 @@ namespace com.alvoto.Copilot
 
                 dtSettings.Rows.Add(row);
   
-                btn = true;
+                retVal = true;
 
             }
             catch (Exception err)
             {
-                btn = false;
+                retVal = false;
                 AppLog log = new AppLog();
                 log.writeToErrorLog(err.Message + "  - setWidgetData");
             }
 
-            return btn;
+            return retVal;
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace com.alvoto.Copilot
         }
         #endregion
 
-        #region poperties
+        #region properties
         public string CopilotExecutable
         {
             get { return copilotExecutable; }
