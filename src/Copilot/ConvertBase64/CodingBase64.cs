@@ -147,7 +147,7 @@ namespace com.alvoto.Copilot.ConvertBase64
         /// <returns>encodierter String der Datei</returns>
         public static string EncodeFileToBase64String(string srcFile)
         {
-            string ret_val = "";
+            string retVal = "";
                 try
                 {
                     using (FileStream stream = new FileStream(srcFile, FileMode.Open, FileAccess.Read))
@@ -164,16 +164,16 @@ namespace com.alvoto.Copilot.ConvertBase64
                         }
 
                         Base64FormattingOptions opts = Base64FormattingOptions.InsertLineBreaks;
-                        ret_val = Convert.ToBase64String(inputStream.ToArray(), opts);
+                        retVal = Convert.ToBase64String(inputStream.ToArray(), opts);
                     }
                 }
                 catch (Exception ex)
                 {
-                    ret_val = "";
+                    retVal = "";
                     AppLog log = new AppLog();
                     log.writeToErrorLog(ex.Message + " - EncodeBase64File");
                 }
-                return ret_val;
+                return retVal;
         }
 
         /// <summary>

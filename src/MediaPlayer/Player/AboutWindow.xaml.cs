@@ -23,11 +23,11 @@ namespace com.alvoto.MediaPlayer.Player
             
             // This reads the version of the assembly holding this code, from its assembly version
             // attribute.
-            AssemblyName _assemblyName = Assembly.GetExecutingAssembly().GetName();
+            AssemblyName assemblyName = Assembly.GetExecutingAssembly().GetName();
 
-            string _versionString = _assemblyName.Version.ToString();
+            string versionString = assemblyName.Version.ToString();
 
-            lblVersionNr.Content = _versionString;
+            lblVersionNr.Content = versionString;
         }
 
         /// <summary>

@@ -121,7 +121,7 @@ namespace com.alvoto.MediaPlayer.Player
         {
             try
             {
-                string recipent = "sales@vendor.example";
+                string recipient = "sales@vendor.example";
                 string subject = "!Please send me purchase information for Zero MusicPlayer!";
                 // The body is assembled with "/n" markers, which are later swapped for URL-encoded
                 // CR LF so the line breaks survive inside the mailto URI.
@@ -162,22 +162,22 @@ namespace com.alvoto.MediaPlayer.Player
 
                 // The machine name and user name are added to the body Base64-encoded, each
                 // wrapped in {{X{{ ... }}X}} markers.
-                string machine_name = "MachineName:" + Environment.MachineName;
-                string user_name = "UserName:" + Environment.UserName;
+                string machineName = "MachineName:" + Environment.MachineName;
+                string userName = "UserName:" + Environment.UserName;
 
                 CodingBase64 base64Converter = new CodingBase64();
-                machine_name = base64Converter.ConvertStringToBase64String(machine_name);
-                user_name = base64Converter.ConvertStringToBase64String(user_name);
+                machineName = base64Converter.ConvertStringToBase64String(machineName);
+                userName = base64Converter.ConvertStringToBase64String(userName);
 
-                emailBody += "/n{{X{{" + machine_name + "}}X}}";
-                emailBody += "/n{{X{{" + user_name + "}}X}}";
+                emailBody += "/n{{X{{" + machineName + "}}X}}";
+                emailBody += "/n{{X{{" + userName + "}}X}}";
 
                 // Every "/n" becomes "%0d%0a". For example, "/nSincerely," becomes
                 // "%0d%0aSincerely,".
                 string body = emailBody.Replace("/n", returnPlaceholder); 
 
                 string argument = ""; 
-                argument += "mailto:" + recipent; 
+                argument += "mailto:" + recipient; 
                 // The subject and the body are appended without further URL encoding. Only the
                 // line-break markers are encoded.
                 argument += "?subject=" + subject; 

@@ -95,14 +95,14 @@ namespace com.alvoto.MediaPlayer.Player
         /// </summary>
         private string getAppDirectory()
         {
-            string directoryId = "";
+            string separator = "";
             string dirPath = "";
             char delimiter = System.IO.Path.DirectorySeparatorChar;
-            directoryId = delimiter.ToString();
+            separator = delimiter.ToString();
             dirPath = AppDomain.CurrentDomain.BaseDirectory;
-            if (!dirPath.EndsWith(directoryId))
+            if (!dirPath.EndsWith(separator))
             {
-                dirPath += directoryId;
+                dirPath += separator;
             }
 
             return dirPath;
