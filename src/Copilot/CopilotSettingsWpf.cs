@@ -404,16 +404,16 @@ namespace com.alvoto.Copilot
         {
             try
             {
-                DataColumn tempColumn = new DataColumn(columnName);
-                tempColumn.AllowDBNull = false;
+                DataColumn column = new DataColumn(columnName);
+                column.AllowDBNull = false;
 
                 // The type name is resolved by prefixing "System.", so "String" becomes
                 // System.String. An unknown name makes GetType return null, and the error is only
                 // logged.
-                string workString = "System." + columnType;
-                tempColumn.DataType = System.Type.GetType(workString);
+                string typeName = "System." + columnType;
+                column.DataType = System.Type.GetType(typeName);
 
-                table.Columns.Add(tempColumn);
+                table.Columns.Add(column);
             }
             catch (Exception err)
             {

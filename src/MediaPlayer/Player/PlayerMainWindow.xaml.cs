@@ -1478,11 +1478,11 @@ namespace com.alvoto.MediaPlayer.Player
  
         private void volumeBarSong_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Point mp = e.GetPosition(volumeBarSong);
+            Point mousePosition = e.GetPosition(volumeBarSong);
             double totalWidth = volumeBarSong.ActualWidth;
             // The click position as a fraction of the bar width, from 0 at the left edge to 1 at
             // the right.
-            double percentOfVolume = mp.X / totalWidth;
+            double percentOfVolume = mousePosition.X / totalWidth;
             changeVolume(percentOfVolume);
         }
 
@@ -1559,10 +1559,10 @@ namespace com.alvoto.MediaPlayer.Player
 
     private void progressBarSong_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Point mp = e.GetPosition(progressBarSong);
+            Point mousePosition = e.GetPosition(progressBarSong);
             double totalWidth = progressBarSong.ActualWidth;
             // Clicks past either end are clamped to 0..1 in changeSongPlayPosition.
-            double percentOfSong = mp.X / totalWidth;
+            double percentOfSong = mousePosition.X / totalWidth;
             changeSongPlayPosition(percentOfSong);
             setSongProgressBarDisplay(percentOfSong);
         }
